@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Linq;
 using System.Reflection;
 
 namespace Garnorex.Photon.Hash.Example
@@ -61,7 +60,7 @@ namespace Garnorex.Photon.Hash.Example
 
         public override string ToString()
         {
-            string contents = null == Contents ? "" : " [" + string.Join(", ", Contents.OrderBy(i => i.Id)) + "]";
+            string contents = null == Contents ? "" : " [" + string.Join(", ", Contents) + "]";
             return "Id " + Id + " x" + Count + contents;
         }
     }
@@ -85,7 +84,7 @@ namespace Garnorex.Photon.Hash.Example
                 Console.WriteLine("GetHashtable: key " + i + " -> " + new Item((Hashtable)table[i]));
             }
 
-            Console.WriteLine("GetArray of the Hashtable: " + string.Join(", ", HashBase.GetArray<Item>(table).OrderBy(i => i.Id)));
+            Console.WriteLine("GetArray of the Hashtable: " + string.Join(", ", HashBase.GetArray<Item>(table)));
             Console.WriteLine("GetArray of one item: " + HashBase.GetArray(bag).Length + " item");
 
             try

@@ -92,8 +92,8 @@ namespace Garnorex.Photon.Hash.Tests
                 { 2, new Hashtable() },
             };
             Item[] items = HashBase.GetArray<Item>(table);
-            Assert.Equal(new[] { 0, 1, 2 }, items.Select(i => i.Value).OrderBy(v => v));
-            Assert.Single(items, i => !i.IsValid);
+            Assert.Equal(new[] { 1, 2, 0 }, items.Select(i => i.Value));
+            Assert.False(items[2].IsValid);
             Assert.Null(HashBase.GetArray<Item>((Hashtable)null));
             Assert.Null(HashBase.GetArray<Item>(new Hashtable()));
         }

@@ -186,8 +186,11 @@ namespace Garnorex.Photon.Hash
             List<T> resultArray = new List<T>();
 
             // キーのint型値ではなくて、Valueのhashtableが欲しい
-            foreach (Hashtable ht in hashTable.Values)
+            ArrayList keys = new ArrayList(hashTable.Keys);
+            keys.Sort();
+            foreach (object key in keys)
             {
+                Hashtable ht = (Hashtable)hashTable[key];
                 T t = new T();
                 t.SetValue(ht);
                 resultArray.Add(t);
