@@ -93,7 +93,7 @@ namespace Garnorex.Photon.Hash.Tests
             };
             Item[] items = HashBase.GetArray<Item>(table);
             Assert.Equal(new[] { 1, 2, 0 }, items.Select(i => i.Value));
-            Assert.False(items[2].IsValid);
+            Assert.Single(items, i => !i.IsValid);
             Assert.Null(HashBase.GetArray<Item>((Hashtable)null));
             Assert.Null(HashBase.GetArray<Item>(new Hashtable()));
         }
