@@ -102,7 +102,6 @@ namespace Garnorex.Photon.Hash
             {
                 throw new Exception("HashBase SetValueErr:" + Code);
             }
-            return;
         }
 
         /// <summary>
